@@ -42,13 +42,13 @@ namespace evaBinaryComms
             model = model_t.modelRT10;
 
             if (meter != null)
-                _currentCommType = (int)commType.USB;
+                _currentCommType = (int)commType_t.WinUSB;
         }
 
         public FloMeterComms(string _port)
         {
             if (_port.Length > 0)
-                _currentCommType = (int)commType.Serial;
+                _currentCommType = (int)commType_t.COMPort;
 
             asyncReply = new binaryReply();
             comPort = new SerialPort();
@@ -63,9 +63,9 @@ namespace evaBinaryComms
         {
             try
             {
-                if (_currentCommType == (int)commType.USB && meterHandle != null)
+                if (_currentCommType == (int)commType_t.WinUSB && meterHandle != null)
                     Disconnect();
-                if (_currentCommType == (int)commType.Serial && comPort != null)
+                if (_currentCommType == (int)commType_t.COMPort && comPort != null)
                 {
                     Disconnect();
 
@@ -88,7 +88,7 @@ namespace evaBinaryComms
 
             try
             {
-                if (_currentCommType != (int)commType.Serial)
+                if (_currentCommType != (int)commType_t.COMPort)
                     return false;
 
                 // The wait result is ignored, so the port is reconfigured whether or not the mutex
@@ -131,7 +131,7 @@ namespace evaBinaryComms
 
             try
             {
-                if (_currentCommType != (int)commType.USB)
+                if (_currentCommType != (int)commType_t.WinUSB)
                     return false;
 
                 meterHandle = new USBDevice(meter);
@@ -160,7 +160,7 @@ namespace evaBinaryComms
 
         public bool Disconnect()
         {
-            if (comPort != null && _currentCommType == (int)commType.Serial)
+            if (comPort != null && _currentCommType == (int)commType_t.COMPort)
             {
                 comPortMutex.WaitOne(comPort.ReadTimeout * 2);
 
@@ -173,7 +173,7 @@ namespace evaBinaryComms
                 comPortMutex.ReleaseMutex();
             }
 
-            if (meterHandle != null && _currentCommType == (int)commType.USB)
+            if (meterHandle != null && _currentCommType == (int)commType_t.WinUSB)
             {
                 meterHandle.Dispose();
                 meterHandle = null;
@@ -239,7 +239,7 @@ namespace evaBinaryComms
 
             try
             {
-                if (_currentCommType == (int)commType.Serial)
+                if (_currentCommType == (int)commType_t.COMPort)
                 {
                     // Only one command may be in flight on the port; if the mutex is not free
                     // within 3 s the call fails with ERR_CMD_FAIL without writing.
@@ -288,7 +288,7 @@ namespace evaBinaryComms
                     comPortMutex.ReleaseMutex();
                     return true;
                 }
-                else if (_currentCommType == (int)commType.USB)
+                else if (_currentCommType == (int)commType_t.WinUSB)
                 {
                     syncReply = new binaryReply();
 
@@ -350,7 +350,7 @@ namespace evaBinaryComms
                 // A serial failure is taken as the meter having reset or the port having gone
                 // away; the port is closed and, for up to 3 s, reopened if its name shows up
                 // again.
-                if (_currentCommType == (int)commType.Serial)
+                if (_currentCommType == (int)commType_t.COMPort)
                 {
                     // try to close any open port first
                     try
@@ -1089,7 +1089,7 @@ namespace evaBinaryComms
             // The offset is sent multiplied by 1000, so 0.05 goes as 50.
             offset *= (float)(1e3);
 
-            tempCommand[0] = (byte)configID.id_420currentOut4mA;
+            tempCommand[0] = (byte)configID.cfg420uAOffset4mA;
 
             tempLength = floatValueToBuffer(offset, ref tempValue);
             for (int x = 0; x < tempLength; x++)
@@ -1124,7 +1124,7 @@ namespace evaBinaryComms
 
             offset *= (float)(1e3);
 
-            tempCommand[0] = (byte)configID.id_420currentOut20mA;
+            tempCommand[0] = (byte)configID.cfg420uAOffset20mA;
 
             tempLength = floatValueToBuffer(offset, ref tempValue);
             for (int x = 0; x < tempLength; x++)

@@ -8,6 +8,12 @@ namespace evaBinaryComms
     /// </summary>
     public enum commType_t { COMPort, WinUSB };
 
+    public static class binCommsGlobals
+    {
+        // Decimals a received float keeps
+        public const int gFloatingPointPrecision = 6;
+    }
+
     /// <summary>
     /// Model codes as reported by the meter; the values are not contiguous, so cast received bytes
     /// here rather than indexing by position.

@@ -5,4 +5,12 @@ namespace MadWizard.WinUSBNet
 	/// </summary>
 	public delegate void USBEventHandler(object sender,USBEvent e);
 
+	/// <summary>
+	/// The change a USBEventHandler is told of.
+	/// </summary>
+	public class USBEvent : System.EventArgs
+	{
+		public USBEventType Type;
+	}
+
 }
