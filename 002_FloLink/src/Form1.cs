@@ -153,7 +153,7 @@ namespace FloLink
                         FloMeterComms comms = new FloMeterComms(port.name);
                         if (comms.Connect(port.name))
                         {
-                            comms.whoAreYou(ref whoAmI);
+                            comms.whoAreYou(out whoAmI);
 
 							comms.Disconnect();
 
@@ -195,7 +195,7 @@ namespace FloLink
                         FloMeterComms comms1 = new FloMeterComms(dev1);
                         if (comms1.Connect(dev1))
                         {
-                            comms1.whoAreYou(ref whoAmI);
+                            comms1.whoAreYou(out whoAmI);
 
 							comms1.Disconnect();
 
@@ -344,10 +344,10 @@ namespace FloLink
 			// determine which form to open
 			switch (FM.model)
 			{
-				case model_t.FLOMETER_RT10: ConfigFormToOpen = new ConfigRT10(this, FM); break;
-				case model_t.FLOMETER_RT40: ConfigFormToOpen = new ConfigRT40(this, FM); break;
-				case model_t.FLOMETER_EB40: ConfigFormToOpen = new ConfigEB40(this, FM); break;
-				case model_t.FLOMETER_BLIND_RT420: ConfigFormToOpen = new ConfigBlind420(this, FM); break;
+				case model_t.modelRT10: ConfigFormToOpen = new ConfigRT10(this, FM); break;
+				case model_t.modelRT40: ConfigFormToOpen = new ConfigRT40(this, FM); break;
+				case model_t.modelEB40: ConfigFormToOpen = new ConfigEB40(this, FM); break;
+				case model_t.modelOM420: ConfigFormToOpen = new ConfigBlind420(this, FM); break;
 				default: ConfigFormToOpen = null; break;
 			}
 

@@ -105,7 +105,7 @@ namespace FloLink
 			errorTimer.Stop();
 		}
 
-		public string AssemblyTitle
+		public static string AssemblyTitle
 		{
 			get
 			{
@@ -120,9 +120,9 @@ namespace FloLink
 			}
 		}
 
-		public string AssemblyVersion => Assembly.GetExecutingAssembly().GetName().Version.ToString();
+		public static string AssemblyVersion => Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-		public string AssemblyDescription
+		public static string AssemblyDescription
 		{
 			get
 			{
@@ -131,7 +131,7 @@ namespace FloLink
 			}
 		}
 
-		public string AssemblyProduct
+		public static string AssemblyProduct
 		{
 			get
 			{
@@ -140,7 +140,7 @@ namespace FloLink
 			}
 		}
 
-		public string AssemblyCopyright
+		public static string AssemblyCopyright
 		{
 			get
 			{
@@ -149,7 +149,7 @@ namespace FloLink
 			}
 		}
 
-		public string AssemblyCompany
+		public static string AssemblyCompany
 		{
 			get
 			{

@@ -202,7 +202,7 @@ namespace FloLink
                             this.Close();
                         }
                     }
-                    else if ((this.FM != null) && (this.FM.model == evaBinaryComms.model_t.HYDRUS_HUB))
+                    else if ((this.FM != null) && (this.FM.model == evaBinaryComms.model_t.modelOM420))
                     {
                         string pin_candidate = txtPin1.Text + txtPin2.Text + txtPin3.Text + txtPin4.Text;
                         if (FM.PINunlock(pin_candidate))
