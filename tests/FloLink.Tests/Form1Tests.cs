@@ -84,6 +84,18 @@ namespace FloLink.Tests
         }
 
         [Fact]
+        public void ExitClosesTheWindow()
+        {
+            Ui.Run(() =>
+            {
+                Form1 form = new Form1();
+                form.Show();
+                Ui.Call(form, "FileExitMenuItem_Click", null, EventArgs.Empty);
+                Assert.True(form.IsDisposed);
+            });
+        }
+
+        [Fact]
         public void AboutShowsTheProductAndItsVersion()
         {
             Ui.Run(() =>
