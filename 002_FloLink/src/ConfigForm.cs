@@ -116,15 +116,28 @@ namespace FloLink
 				MessageBox.Show("Could not write the settings to the meter.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 
+		/// <summary>
+		/// Asks for a settings file, starting in the folder last used, which then holds the one
+		/// chosen; null when the user cancels.
+		/// </summary>
+		private string chooseFile(FileDialog dialog)
+		{
+			using (dialog)
+			{
+				dialog.InitialDirectory = fenrinixGlobals.gLastUserDirectory;
+				dialog.Filter = "Settings files (*.cfg)|*.cfg|All files (*.*)|*.*";
+				if (dialog.ShowDialog(this) != DialogResult.OK)
+					return null;
+				fenrinixGlobals.gLastUserDirectory = Path.GetDirectoryName(dialog.FileName);
+				return dialog.FileName;
+			}
+		}
+
 		private void btnSave_Click(object sender, EventArgs e)
 		{
-			using (SaveFileDialog dialog = new SaveFileDialog { InitialDirectory = fenrinixGlobals.gLastUserDirectory, Filter = "Settings files (*.cfg)|*.cfg|All files (*.*)|*.*" })
-			{
-				if (dialog.ShowDialog(this) != DialogResult.OK)
-					return;
-				fenrinixGlobals.gLastUserDirectory = Path.GetDirectoryName(dialog.FileName);
-				saveFile(dialog.FileName);
-			}
+			string fileName = chooseFile(new SaveFileDialog());
+			if (fileName != null)
+				saveFile(fileName);
 		}
 
 		internal void saveFile(string fileName)
@@ -135,13 +148,9 @@ namespace FloLink
 
 		private void btnOpen_Click(object sender, EventArgs e)
 		{
-			using (OpenFileDialog dialog = new OpenFileDialog { InitialDirectory = fenrinixGlobals.gLastUserDirectory, Filter = "Settings files (*.cfg)|*.cfg|All files (*.*)|*.*" })
-			{
-				if (dialog.ShowDialog(this) != DialogResult.OK)
-					return;
-				fenrinixGlobals.gLastUserDirectory = Path.GetDirectoryName(dialog.FileName);
-				openFile(dialog.FileName);
-			}
+			string fileName = chooseFile(new OpenFileDialog());
+			if (fileName != null)
+				openFile(fileName);
 		}
 
 		/// <summary>
