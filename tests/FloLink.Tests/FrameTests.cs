@@ -1,3 +1,4 @@
+using System.Linq;
 using evaBinaryComms;
 using Xunit;
 
@@ -32,7 +33,7 @@ namespace FloLink.Tests
         public void FrameAfterNoiseIsReceivedWithItsValue()
         {
             byte[] frame = Frame(0, 0x43, 0x34, 0x12);
-            binaryReply reply = Receive(new byte[] { 0x01, 0x99 }.Concat(frame));
+            binaryReply reply = Receive(new byte[] { 0x01, 0x99 }.Concat(frame).ToArray());
             Assert.True(reply.received);
             Assert.True(reply.isOK);
             Assert.Equal(0x43, reply.command);
@@ -60,14 +61,6 @@ namespace FloLink.Tests
             Assert.Equal(2.5f, reply.getFPValueFromBuffer(System.BitConverter.GetBytes(2.5f)));
             Assert.Equal(0f, reply.getFPValueFromBuffer(new byte[2]));
             Assert.Equal(0.333333f, reply.float_t_from(System.BitConverter.GetBytes(1f / 3)));
-        }
-    }
-
-    internal static class ByteArrays
-    {
-        public static byte[] Concat(this byte[] first, byte[] second)
-        {
-            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(first, second));
         }
     }
 }
