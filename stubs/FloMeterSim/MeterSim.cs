@@ -99,7 +99,7 @@ namespace FloMeterSim
         /// Checks one command frame (B4 FF cmd len data crc) and builds its reply frame
         /// (B4 status cmd len data crc); a frame that is not one gets no reply.
         /// </summary>
-        public byte[] Answer(byte[] frame)
+        private byte[] Answer(byte[] frame)
         {
             if (frame.Length < 5 || frame[0] != 0xB4 || frame[3] != frame.Length - 5)
                 return null;
