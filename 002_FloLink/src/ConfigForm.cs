@@ -20,9 +20,9 @@ namespace FloLink
 		/// <summary>The settings last read from the meter; the reference for opened files.</summary>
 		private Dictionary<configID, float> meterSettings;
 		/// <summary>Everything that writes to the meter, disabled when the PIN is skipped.</summary>
-		protected readonly List<Control> writeControls = new List<Control>();
+		private readonly List<Control> writeControls = new List<Control>();
 
-		protected FlowLayoutPanel panelButtons;
+		private FlowLayoutPanel panelButtons;
 		internal DataGridView gridSettings;
 		internal Button btnRead, btnWrite, btnSave, btnOpen, btnResetVolume, btnSetPin, btnResetPin;
 		internal Label lblFlow, lblVolume, lblTotal, lblError;
@@ -101,7 +101,7 @@ namespace FloLink
 
 		private Dictionary<configID, float> gridValues()
 		{
-			return gridSettings.Rows.Cast<DataGridViewRow>().Where(row => row.Tag != null)
+			return gridSettings.Rows.Cast<DataGridViewRow>()
 				.ToDictionary(row => (configID)row.Tag, row => Convert.ToSingle(row.Cells[2].Value));
 		}
 
