@@ -153,9 +153,14 @@ namespace FloLink
                         FloMeterComms comms = new FloMeterComms(port.name);
                         if (comms.Connect(port.name))
                         {
-                            comms.whoAreYou(out whoAmI);
-
-							comms.Disconnect();
+                            try
+                            {
+                                comms.whoAreYou(out whoAmI);
+                            }
+                            finally
+                            {
+                                comms.Disconnect();
+                            }
 
 							// add it into the list
 							strDeviceName = whoAmI.modelName + " (" + whoAmI.serial + ")" + " on USB: " + port.name;
@@ -195,9 +200,14 @@ namespace FloLink
                         FloMeterComms comms1 = new FloMeterComms(dev1);
                         if (comms1.Connect(dev1))
                         {
-                            comms1.whoAreYou(out whoAmI);
-
-							comms1.Disconnect();
+                            try
+                            {
+                                comms1.whoAreYou(out whoAmI);
+                            }
+                            finally
+                            {
+                                comms1.Disconnect();
+                            }
 
 							// add it into the list
 							strDeviceName = whoAmI.modelName + " (" + whoAmI.serial + ")";
@@ -421,6 +431,7 @@ namespace FloLink
 				productionForm.ShowDialog(this);
 
 				this.Location = new Point(productionForm.Location.X, productionForm.Location.Y);
+				productionForm.Dispose();
 
 				// once main form is active again, close the port
 	            disconnect_Click();

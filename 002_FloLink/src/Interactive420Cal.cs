@@ -232,6 +232,10 @@ namespace FloLink
 				offset4mA = initial4mAOffset;
 				offset20mA = initial20mAOffset;
 				setHigh = false;
+
+				// The 20mA branch below is not taken, so the restored 20mA offset is sent here
+				if (!meter.cal420Set20mAOffset((float) offset20mA))
+					MessageBox.Show("Failed to set desired 20mA offset", "Setting Failure", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 
 			if (!setHigh)
@@ -354,6 +358,8 @@ namespace FloLink
 			}
 			catch
 			{
+				errorTimer.Stop();
+				errorTimer.Enabled = false;
 				MessageBox.Show("Error communicating with 4-20mA transmitter.\nThis window will now close", "Communication Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				commError = true;
 				Close();

@@ -183,16 +183,11 @@ namespace FloLink
                     // and send the PIN to the meter, allowing it to decide if the PIN is correct
                     if (this.FM == null)
                     {
-                        // Skip PIN if needed, or if user entered the manufacturing password
-                        if (((PINEntry[0] != PIN[0]) ||
-                             (PINEntry[1] != PIN[1]) ||
-                             (PINEntry[2] != PIN[2]) ||
-                             (PINEntry[3] != PIN[3])) &&
-                            !((PINEntry[0] == 1) &&
-                              (PINEntry[1] == 8) &&
-                              (PINEntry[2] == 2) &&
-                              (PINEntry[3] == 0))
-                           )
+                        // Unlock only when the entry matches the meter's PIN
+                        if ((PINEntry[0] != PIN[0]) ||
+                            (PINEntry[1] != PIN[1]) ||
+                            (PINEntry[2] != PIN[2]) ||
+                            (PINEntry[3] != PIN[3]))
                         { lblResult.Visible = true; return; }
                         else
                         {

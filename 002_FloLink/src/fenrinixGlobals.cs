@@ -56,11 +56,21 @@ namespace FloLink
 				 return 0;
 			}
 
-			// load the list
-			releaseDoc.Load(downloadPath);
-
-			// destroy the temporary file
-			File.Delete(downloadPath);
+			// load the list, then destroy the temporary file
+			try
+			{
+				releaseDoc.Load(downloadPath);
+			}
+			catch (XmlException)
+			{
+				MessageBox.Show("Update check failed. Please try again later.\n\nIf the error persists, contact Customer Support.\n\n",
+					"Software Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return 0;
+			}
+			finally
+			{
+				File.Delete(downloadPath);
+			}
 
 			// find the product under updt
 			XmlNode nodeToCheck = releaseDoc.DocumentElement.SelectSingleNode("//releases/update[@type='standard']");

@@ -123,6 +123,8 @@ namespace FloLink.Tests
                         {
                             Ui.TypePin(pinEntry, "2027");
                             wrongShown = Ui.Field<Label>(pinEntry, "lblResult").Visible;
+                            Ui.TypePin(pinEntry, "1820");
+                            wrongShown &= Ui.Field<Label>(pinEntry, "lblResult").Visible;
                             Ui.TypePin(pinEntry, "2026");
                         }))
                         {
@@ -208,6 +210,15 @@ namespace FloLink.Tests
                             calibration.Close();
                         });
                         Assert.Equal(11f, meter.Read(configID.cfg420uAOffset4mA), 3);
+
+                        Ui.Answering(() => window.btnCalibrate.PerformClick(), calibration =>
+                        {
+                            Ui.Field<Button>(calibration, "btn4mAComplete").PerformClick();
+                            Ui.Field<Button>(calibration, "btn20mAIncCoarse").PerformClick();
+                            Ui.Field<Button>(calibration, "btnRestart").PerformClick();
+                            Ui.Field<Button>(calibration, "btnFinish").PerformClick();
+                        });
+                        Assert.Equal(-10f, meter.Read(configID.cfg420uAOffset20mA), 3);
                     }
                 });
         }

@@ -69,13 +69,23 @@ namespace FloLink.Tests
         }
 
         [Fact]
-        public void SameVersionIsUpToDateAndNoServerCannotBeChecked()
+        public void SameVersionIsUpToDateAndABadListOrNoServerCannotBeChecked()
         {
             string version = System.Diagnostics.FileVersionInfo.GetVersionInfo(typeof(Form1).Assembly.Location).FileVersion;
             HttpListener server = Serve("<releases><update type='standard'><version>" + version + "</version><dlpath>x</dlpath></update></releases>");
             try
             {
                 Assert.Equal("FloLink is already up to date.", Check(Ui.Reply(DialogResult.OK)));
+            }
+            finally
+            {
+                server.Close();
+            }
+            server = Serve("<html><body>Not Found");
+            try
+            {
+                Assert.StartsWith("Update check failed.", Check(Ui.Reply(DialogResult.OK)));
+                Assert.False(File.Exists(Path.GetTempPath() + "fenrinix_upd.xml"));
             }
             finally
             {
