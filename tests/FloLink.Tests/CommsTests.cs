@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using evaBinaryComms;
 using Xunit;
@@ -30,6 +31,11 @@ namespace FloLink.Tests
             Meter meter = new Meter(connect: false);
             meter.Sim.Stop();
             Assert.False(meter.FM.Connect(MadWizard.WinUSBNet.USBDevice.GetDevices(FloMeterComms.FenrinixGUIDstring)[0]));
+
+            // a serial port that is missing leaves the port free for another thread's call
+            FloMeterComms serial = new FloMeterComms("/dev/ttyFloLinkMissing");
+            Assert.False(serial.Connect("/dev/ttyFloLinkMissing"));
+            Assert.True(System.Threading.Tasks.Task.Run(() => serial.Disconnect()).Result);
         }
 
         [Fact]
@@ -129,16 +135,26 @@ namespace FloLink.Tests
         {
             string path = Path.GetTempFileName();
             binConfigFile file = new binConfigFile();
-            Dictionary<configID, float> written = new Dictionary<configID, float> { { configID.cfgBatchFreq1, 1.5f }, { configID.cfgDecRate, 2 } };
-            Assert.True(file.WriteConfigFile(path, written));
-            Assert.StartsWith("[CONFIG]\n90, cfgBatchFreq1, 1.5\n", File.ReadAllText(path).Replace("\r", ""));
+            // a system whose culture writes decimals with a comma
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Dictionary<configID, float> written = new Dictionary<configID, float> { { configID.cfgBatchFreq1, 1.5f }, { configID.cfgDecRate, 2 } };
+                Assert.True(file.WriteConfigFile(path, written));
+                Assert.StartsWith("[CONFIG]\n90, cfgBatchFreq1, 1.5\n", File.ReadAllText(path).Replace("\r", ""));
 
-            var reference = new ReadOnlyDictionary<configID, float>(new Dictionary<configID, float> { { configID.cfgDecRate, 0 }, { configID.cfgAlarmLO, 4 } });
-            Assert.True(file.ReadConfigFile(path, out Dictionary<configID, float> read, reference));
-            Assert.Equal(1.5f, read[configID.cfgBatchFreq1]);
-            Assert.Equal(2f, read[configID.cfgDecRate]);
-            Assert.Equal(4f, read[configID.cfgAlarmLO]);
-            File.Delete(path);
+                var reference = new ReadOnlyDictionary<configID, float>(new Dictionary<configID, float> { { configID.cfgDecRate, 0 }, { configID.cfgAlarmLO, 4 } });
+                Assert.True(file.ReadConfigFile(path, out Dictionary<configID, float> read, reference));
+                Assert.Equal(1.5f, read[configID.cfgBatchFreq1]);
+                Assert.Equal(2f, read[configID.cfgDecRate]);
+                Assert.Equal(4f, read[configID.cfgAlarmLO]);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                File.Delete(path);
+            }
         }
 
         [Fact]

@@ -92,17 +92,22 @@ namespace evaBinaryComms
                     return false;
 
                 // The wait result is ignored, so the port is reconfigured whether or not the mutex
-                // was obtained within two read timeouts.
+                // was obtained within two read timeouts. The mutex is released even when the port
+                // fails to open.
                 comPortMutex.WaitOne(comPort.ReadTimeout * 2);
+                try
+                {
+                    if (comPort.IsOpen)
+                        comPort.Close();
 
-                if (comPort.IsOpen)
-                    comPort.Close();
-
-                comPort.PortName = _comPort;
-                comPort.BaudRate = 115200;
-                comPort.Open();
-
-                comPortMutex.ReleaseMutex();
+                    comPort.PortName = _comPort;
+                    comPort.BaudRate = 115200;
+                    comPort.Open();
+                }
+                finally
+                {
+                    comPortMutex.ReleaseMutex();
+                }
 
                 // Identification runs after the mutex is released because SendCommand takes the
                 // same mutex itself.
@@ -126,7 +131,8 @@ namespace evaBinaryComms
 
         public bool Connect(USBDeviceInfo meter)
         {
-            // Returns true once the device opens, whatever the identify query returns.
+            // Returns true once the device opens, whatever the identify query returns; a device
+            // opened before, or one left half set up by a failure, is closed.
             whoAreYouData parse;
 
             try
@@ -134,6 +140,7 @@ namespace evaBinaryComms
                 if (_currentCommType != (int)commType_t.WinUSB)
                     return false;
 
+                Disconnect();
                 meterHandle = new USBDevice(meter);
                 commInterface = meterHandle.Interfaces[0];
                 commInterface.InPipe.Policy.PipeTransferTimeout = DEFAULT_TIMEOUT;
@@ -154,6 +161,7 @@ namespace evaBinaryComms
             }
             catch
             {
+                Disconnect();
                 return false;
             }
         }
@@ -1190,8 +1198,10 @@ namespace evaBinaryComms
                         return false;
             }
 
-            // The results of save and reset are ignored; true only means every write was accepted.
-            saveConfig();
+            // True only when every write was accepted and the meter saved them; the reset's result
+            // is ignored.
+            if (!saveConfig())
+                return false;
 
             if (_reset)
                 reset();

@@ -294,7 +294,7 @@ namespace evaBinaryComms {
 
                 if (next.Success) {
                     if (Byte.TryParse(next.Result("${Num}"),NumberStyles.HexNumber,CultureInfo.InvariantCulture, out id) &&
-                    Single.TryParse(next.Result("${Val}"), out val)) {
+                    Single.TryParse(next.Result("${Val}"), NumberStyles.Float, CultureInfo.InvariantCulture, out val)) {
                         // If an id appears twice, the first occurrence wins.
                         if (!tempDict.ContainsKey((configID)id)) {
                             // Add to the dictionary if not already there.
@@ -356,7 +356,7 @@ namespace evaBinaryComms {
                 foreach (KeyValuePair<configID,float> item in _configItems) {
                     // Ids are written as two hex digits, for example cfgBatchFreq1 becomes "90",
                     // to match the hex parse in ReadConfigFile.
-                    configLine = ((int)item.Key).ToString("X2") + ", " + Enum.GetName(typeof(configID), item.Key) + ", " + item.Value.ToString();
+                    configLine = ((int)item.Key).ToString("X2") + ", " + Enum.GetName(typeof(configID), item.Key) + ", " + item.Value.ToString(CultureInfo.InvariantCulture);
                     wt.WriteLine(configLine);
                     
                     
