@@ -31,7 +31,7 @@ namespace evaBinaryComms
         USBDevice meterHandle;
         USBInterface commInterface;
         private protected readonly int DEFAULT_TIMEOUT = 500;
-        int _currentCommType;
+        commType_t _currentCommType;
 
         #endregion
 
@@ -42,13 +42,13 @@ namespace evaBinaryComms
             model = model_t.modelRT10;
 
             if (meter != null)
-                _currentCommType = (int)commType_t.WinUSB;
+                _currentCommType = commType_t.WinUSB;
         }
 
         public FloMeterComms(string _port)
         {
             if (_port.Length > 0)
-                _currentCommType = (int)commType_t.COMPort;
+                _currentCommType = commType_t.COMPort;
 
             asyncReply = new binaryReply();
             comPort = new SerialPort();
@@ -63,9 +63,9 @@ namespace evaBinaryComms
         {
             try
             {
-                if (_currentCommType == (int)commType_t.WinUSB && meterHandle != null)
+                if (_currentCommType == commType_t.WinUSB && meterHandle != null)
                     Disconnect();
-                if (_currentCommType == (int)commType_t.COMPort && comPort != null)
+                if (_currentCommType == commType_t.COMPort && comPort != null)
                 {
                     Disconnect();
 
@@ -88,7 +88,7 @@ namespace evaBinaryComms
 
             try
             {
-                if (_currentCommType != (int)commType_t.COMPort)
+                if (_currentCommType != commType_t.COMPort)
                     return false;
 
                 // The wait result is ignored, so the port is reconfigured whether or not the mutex
@@ -137,7 +137,7 @@ namespace evaBinaryComms
 
             try
             {
-                if (_currentCommType != (int)commType_t.WinUSB)
+                if (_currentCommType != commType_t.WinUSB)
                     return false;
 
                 Disconnect();
@@ -168,7 +168,7 @@ namespace evaBinaryComms
 
         public bool Disconnect()
         {
-            if (comPort != null && _currentCommType == (int)commType_t.COMPort)
+            if (comPort != null && _currentCommType == commType_t.COMPort)
             {
                 comPortMutex.WaitOne(comPort.ReadTimeout * 2);
 
@@ -181,7 +181,7 @@ namespace evaBinaryComms
                 comPortMutex.ReleaseMutex();
             }
 
-            if (meterHandle != null && _currentCommType == (int)commType_t.WinUSB)
+            if (meterHandle != null && _currentCommType == commType_t.WinUSB)
             {
                 meterHandle.Dispose();
                 meterHandle = null;
@@ -247,7 +247,7 @@ namespace evaBinaryComms
 
             try
             {
-                if (_currentCommType == (int)commType_t.COMPort)
+                if (_currentCommType == commType_t.COMPort)
                 {
                     // Only one command may be in flight on the port; if the mutex is not free
                     // within 3 s the call fails with ERR_CMD_FAIL without writing.
@@ -296,7 +296,7 @@ namespace evaBinaryComms
                     comPortMutex.ReleaseMutex();
                     return true;
                 }
-                else if (_currentCommType == (int)commType_t.WinUSB)
+                else if (_currentCommType == commType_t.WinUSB)
                 {
                     syncReply = new binaryReply();
 
@@ -358,7 +358,7 @@ namespace evaBinaryComms
                 // A serial failure is taken as the meter having reset or the port having gone
                 // away; the port is closed and, for up to 3 s, reopened if its name shows up
                 // again.
-                if (_currentCommType == (int)commType_t.COMPort)
+                if (_currentCommType == commType_t.COMPort)
                 {
                     // try to close any open port first
                     try
@@ -369,18 +369,11 @@ namespace evaBinaryComms
                     catch { }// yes this a dirty way to do it
                     // sometimes the meter resets and causes weird sync issues
                     // IO exceptions occur if port dissapears that we are connected to
-                    string[] _tempAvailableComPortNames = SerialPort.GetPortNames();
-
                     string _tempNames = "";
                     int _retryTimeout = 3000;
 
                     // dump the com port & mutex   bit of a hack as all comms happen in threads we need to release the mutex
                     // then attempt a more graceful clean up
-                    foreach (string s in _tempAvailableComPortNames)
-                    {
-                        _tempNames += s + " ";
-                    }
-
                     // The mutex was taken before the failing write, so it is released here before
                     // being taken again for the cleanup.
                     comPortMutex.ReleaseMutex();
@@ -393,9 +386,9 @@ namespace evaBinaryComms
                     {
                         do
                         {
-                            string[] theseComPorts2 = SerialPort.GetPortNames();
+                            string[] availablePortNames = SerialPort.GetPortNames();
                             _tempNames = "";
-                            foreach (string s in theseComPorts2)
+                            foreach (string s in availablePortNames)
                             {
                                 _tempNames += s + " ";
                             }
@@ -440,7 +433,7 @@ namespace evaBinaryComms
                 {
                     char tempChar = (char)comPort.ReadByte();
                     ASCIIReplyBuffer = ASCIIReplyBuffer + tempChar;
-                    if (tempChar == (char)0x00 || tempChar == '\r')
+                    if (tempChar == '\0' || tempChar == '\r')
                         waitingOnASCIIReply = false;
                 }
                 return;
@@ -732,7 +725,7 @@ namespace evaBinaryComms
 
             if ((SendCommand(command.getStatus, null, DEFAULT_TIMEOUT, ref returnStatus)) == false || returnStatus.isError == true)
             {
-                _status = (errorEnum)returnStatus.errorCode;
+                _status = returnStatus.errorCode;
                 return false;
             }
 
@@ -787,7 +780,7 @@ namespace evaBinaryComms
 
             if ((SendCommand(command.getDebugData, null, DEFAULT_TIMEOUT, ref returnStatus) == false) || returnStatus.isError == true)
             {
-                _status = (errorEnum)returnStatus.errorCode;
+                _status = returnStatus.errorCode;
                 return false;
             }
 
@@ -823,7 +816,7 @@ namespace evaBinaryComms
             byte[] tempValue = new byte[4];
             int tempLength;
 
-            tempCommand[0] = (byte)(int)_config.Key;
+            tempCommand[0] = (byte)_config.Key;
 
             tempLength = floatValueToBuffer(_config.Value, ref tempValue);
             for (int x = 0; x < tempLength; x++)
@@ -1095,7 +1088,7 @@ namespace evaBinaryComms
             int tempLength;
 
             // The offset is sent multiplied by 1000, so 0.05 goes as 50.
-            offset *= (float)(1e3);
+            offset *= 1e3f;
 
             tempCommand[0] = (byte)configID.cfg420uAOffset4mA;
 
@@ -1130,7 +1123,7 @@ namespace evaBinaryComms
             byte[] tempValue = new byte[4];
             int tempLength;
 
-            offset *= (float)(1e3);
+            offset *= 1e3f;
 
             tempCommand[0] = (byte)configID.cfg420uAOffset20mA;
 

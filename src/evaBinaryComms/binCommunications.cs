@@ -100,7 +100,7 @@ namespace evaBinaryComms {
                     }
                     break;
                 case receiverState.getStatus:
-                    errorCode = (errorEnum)(byte)_data;
+                    errorCode = (errorEnum)_data;
                     state = receiverState.getCommand;
                     break;
                 case receiverState.getCommand:
@@ -114,7 +114,7 @@ namespace evaBinaryComms {
                     } else {
                         // The data array is reallocated for every packet, so keep the reference
                         // only after received is set.
-                        data = new byte[(int)dataLength];
+                        data = new byte[dataLength];
                         state = receiverState.getData;
                         dataLength = 0;
                     }
@@ -158,7 +158,7 @@ namespace evaBinaryComms {
         public byte uint8_t_from (byte[] _buffer) {
             byte result;
 
-            result = (byte)(_buffer[0]);
+            result = _buffer[0];
 
             return result;
         }
