@@ -22,7 +22,7 @@ namespace FloLink
         // event is not fired when "Show PIN" button is clicked and send back 
         // focus to previously selected textbox.
         private TextBox currentPINFocus;
-        private readonly int formMode;
+        private readonly PinProtectMode formMode;
 
         // FloMeterComms object if user specified, called before the PIN is known
         private evaBinaryComms.FloMeterComms FM;
@@ -44,7 +44,7 @@ namespace FloLink
             this.PIN_WAS_RESET = false;
             this.PIN = _pin;
 
-            this.formMode = (int) mode;
+            this.formMode = mode;
         }
 
         /// <summary>
@@ -65,19 +65,19 @@ namespace FloLink
             this.PIN = null;
             this.FM = _fm;
 
-            this.formMode = (int)mode;
+            this.formMode = mode;
         }
 
         private void PinProtect_Load(object sender, EventArgs e)
         {
             // PIN unlock specific setup
-            if (this.formMode == (int) PinProtectMode.UNLOCK)
+            if (this.formMode == PinProtectMode.UNLOCK)
             {
                 this.Text = Properties.Resources.ApplicationName + " | PIN Entry";
                 lblResult.Visible = false;
             }
             // Set PIN -specific setup
-            else if (this.formMode == (int) PinProtectMode.SET)
+            else if (this.formMode == PinProtectMode.SET)
             {
                 this.Text = Properties.Resources.ApplicationName + " | Set PIN";
 
@@ -177,7 +177,7 @@ namespace FloLink
                 PINEntry[3] = byte.Parse(txtPin4.Text);
                 
                 // If they match, close this form and return unlock = true
-                if (formMode == (int) PinProtectMode.UNLOCK)
+                if (formMode == PinProtectMode.UNLOCK)
                 {
                     // If select Hydrus meter (above mode==11), bypass old method of using already read PIN from device
                     // and send the PIN to the meter, allowing it to decide if the PIN is correct
@@ -210,7 +210,7 @@ namespace FloLink
                         else { lblResult.Visible = true; return; }
                     }
                 }
-                else if (formMode == (int) PinProtectMode.SET)
+                else if (formMode == PinProtectMode.SET)
                 {
                     // Make sure we can move forward with the PIN
                     applyPIN.Enabled = true;
@@ -300,14 +300,14 @@ namespace FloLink
 
             // Check for 0 PIN matching the reset PIN
             string pin = txtPin1.Text + txtPin2.Text + txtPin3.Text + txtPin4.Text;
-            DialogResult s = DialogResult.No;
+            DialogResult resetAnswer = DialogResult.No;
             if (pin.Equals("0000"))
             {
-                s = MessageBox.Show("The specified PIN will not lock the meter. Setting the PIN to this value will " +
-                                    "perform the same operation as the 'Reset PIN' menu item.\n\n" +
-                                    "Do you wish to proceed with PIN reset/clear?",
-                                    "Invalid PIN Value", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
-                if (s == DialogResult.No) return;
+                resetAnswer = MessageBox.Show("The specified PIN will not lock the meter. Setting the PIN to this value will " +
+                                              "perform the same operation as the 'Reset PIN' menu item.\n\n" +
+                                              "Do you wish to proceed with PIN reset/clear?",
+                                              "Invalid PIN Value", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
+                if (resetAnswer == DialogResult.No) return;
             }
 
             // Save and close program under the newly set PIN
@@ -328,7 +328,7 @@ namespace FloLink
             }
 
             // Show success message dependant on PIN set or reset/clear
-            if (s == DialogResult.No)
+            if (resetAnswer == DialogResult.No)
             {
                 MessageBox.Show("PIN successfully set. The meter will not be PIN locked until "
                                 + "power-cycled or the 'Lock Config' button is clicked",
