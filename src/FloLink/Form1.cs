@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using System.Management;
 using System.Windows.Forms;
@@ -101,12 +100,9 @@ namespace FloLink
 								portToReturn.vid = p.GetPropertyValue("PNPDeviceID").ToString();
 								portToReturn.description = p.GetPropertyValue("Caption").ToString();
 
-								string myPropertyValue1 = portToReturn.name;
-								string myPropertyValue2 = portToReturn.vid;
-
-								Match m1 = Regex.Match(myPropertyValue1, namePattern);
-								Match m2 = Regex.Match(myPropertyValue2, vidPattern, RegexOptions.IgnoreCase);
-								Match m3 = Regex.Match(myPropertyValue2, pidPattern, RegexOptions.IgnoreCase);
+								Match m1 = Regex.Match(portToReturn.name, namePattern);
+								Match m2 = Regex.Match(portToReturn.vid, vidPattern, RegexOptions.IgnoreCase);
+								Match m3 = Regex.Match(portToReturn.vid, pidPattern, RegexOptions.IgnoreCase);
 								if (m1.Success)
 									portToReturn.name = m1.Groups[1].Value;
 								if (m2.Success)
@@ -126,7 +122,7 @@ namespace FloLink
             whoAreYouData whoAmI = new whoAreYouData();
 
             List<ComPort> ports = GetSerialPorts().FindAll(c => c.vid.Equals("15A2") && c.pid.Equals("0101"));
-			USBDeviceInfo[] onlyUSBFMs = USBDevice.GetDevices("{C99F828F-816F-4715-BB3C-8F8024C25100}");
+			USBDeviceInfo[] onlyUSBFMs = USBDevice.GetDevices(FloMeterComms.FenrinixGUIDstring);
 			timerPoll.Stop();
 
 			// realloc list if needed
@@ -136,8 +132,7 @@ namespace FloLink
 			}
 			
 			// track "active" list element, will auto-reset if >max
-			int previousIndex;
-			previousIndex = listDrives.SelectedIndex;
+			int previousIndex = listDrives.SelectedIndex;
 
 			// most basic refresh - do it unless the performance is horrible
 			listDrives.Items.Clear();
@@ -293,9 +288,7 @@ namespace FloLink
 		private int openCOMPort()
 		{
 			string thisCOMPort;
-			int setIndex = 0;
-
-			setIndex = listDrives.SelectedIndex;
+			int setIndex = listDrives.SelectedIndex;
 			if ((setIndex < 0) || (setIndex > this.userDeviceList.Length))
 			{
 				return -1;
@@ -424,13 +417,12 @@ namespace FloLink
 			}
 			else
 			{
-				ProductionForm productionForm;
-				productionForm = new ProductionForm(FM);
+				ProductionForm productionForm = new ProductionForm(FM);
 
 				this.Visible = false;
 				productionForm.ShowDialog(this);
 
-				this.Location = new Point(productionForm.Location.X, productionForm.Location.Y);
+				this.Location = productionForm.Location;
 				productionForm.Dispose();
 
 				// once main form is active again, close the port
@@ -470,8 +462,8 @@ namespace FloLink
 
 		private void helpAboutMenuItem_Click(object sender, EventArgs e)
 		{
-			AboutBox mainWindow = new FloLink.AboutBox();
-			mainWindow.ShowDialog(this);
+			AboutBox aboutBox = new AboutBox();
+			aboutBox.ShowDialog(this);
 		}
 
 		private void FileExitMenuItem_Click(object sender, EventArgs e)
