@@ -18,7 +18,7 @@ namespace FloLink
 		{
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form1));
-			this.listDrives = new System.Windows.Forms.ListBox();
+			this.listMeters = new System.Windows.Forms.ListBox();
 			this.imageList1 = new System.Windows.Forms.ImageList(this.components);
 			this.btnConnect = new System.Windows.Forms.Button();
 			this.label1 = new System.Windows.Forms.Label();
@@ -40,16 +40,16 @@ namespace FloLink
 			this.menuStrip1.SuspendLayout();
 			this.SuspendLayout();
 			// 
-			// listDrives
+			// listMeters
 			// 
-			this.listDrives.FormattingEnabled = true;
-			this.listDrives.ItemHeight = 20;
-			this.listDrives.Location = new System.Drawing.Point(18, 208);
-			this.listDrives.Margin = new System.Windows.Forms.Padding(4, 6, 4, 6);
-			this.listDrives.Name = "listDrives";
-			this.listDrives.Size = new System.Drawing.Size(432, 124);
-			this.listDrives.TabIndex = 0;
-			this.listDrives.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.listDrives_MouseDoubleClick);
+			this.listMeters.FormattingEnabled = true;
+			this.listMeters.ItemHeight = 20;
+			this.listMeters.Location = new System.Drawing.Point(18, 208);
+			this.listMeters.Margin = new System.Windows.Forms.Padding(4, 6, 4, 6);
+			this.listMeters.Name = "listMeters";
+			this.listMeters.Size = new System.Drawing.Size(432, 124);
+			this.listMeters.TabIndex = 0;
+			this.listMeters.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.listMeters_MouseDoubleClick);
 			// 
 			// imageList1
 			// 
@@ -178,7 +178,7 @@ namespace FloLink
 			this.helpUpdateMenuItem.Name = "helpUpdateMenuItem";
 			this.helpUpdateMenuItem.Size = new System.Drawing.Size(259, 34);
 			this.helpUpdateMenuItem.Text = "Software &Update...";
-			this.helpUpdateMenuItem.Click += new System.EventHandler(this.btnCheckForUpdates);
+			this.helpUpdateMenuItem.Click += new System.EventHandler(this.helpUpdateMenuItem_Click);
 			// 
 			// toolStripSeparator2
 			// 
@@ -209,7 +209,7 @@ namespace FloLink
 			this.Controls.Add(this.btnProduction);
 			this.Controls.Add(this.label1);
 			this.Controls.Add(this.pictureBox1);
-			this.Controls.Add(this.listDrives);
+			this.Controls.Add(this.listMeters);
 			this.Controls.Add(this.btnConnect);
 			this.Controls.Add(this.menuStrip1);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -230,7 +230,7 @@ namespace FloLink
 		}
 		#endregion
 
-		private System.Windows.Forms.ListBox listDrives;
+		private System.Windows.Forms.ListBox listMeters;
 		private System.Windows.Forms.ImageList imageList1;
 		private System.Windows.Forms.Button btnConnect;
 		private System.Windows.Forms.PictureBox pictureBox1;

@@ -132,10 +132,10 @@ namespace FloLink
 			}
 			
 			// track "active" list element, will auto-reset if >max
-			int previousIndex = listDrives.SelectedIndex;
+			int previousIndex = listMeters.SelectedIndex;
 
 			// most basic refresh - do it unless the performance is horrible
-			listDrives.Items.Clear();
+			listMeters.Items.Clear();
 
 			// add any COM port detected flometers
 			int ix = 0;
@@ -159,7 +159,7 @@ namespace FloLink
 
 							// add it into the list
 							strDeviceName = whoAmI.modelName + " (" + whoAmI.serial + ")" + " on USB: " + port.name;
-							listDrives.Items.Add(strDeviceName);
+							listMeters.Items.Add(strDeviceName);
 						}
                         else
                         {
@@ -206,7 +206,7 @@ namespace FloLink
 
 							// add it into the list
 							strDeviceName = whoAmI.modelName + " (" + whoAmI.serial + ")";
-							listDrives.Items.Add(strDeviceName);
+							listMeters.Items.Add(strDeviceName);
 						}
                         else
                         {
@@ -244,7 +244,7 @@ namespace FloLink
 			}
 
 			// try to list box selection to the most recently changed device
-			if (listDrives.Items.Count == 0)
+			if (listMeters.Items.Count == 0)
 			{
 				previousIndex = -1;
 			}
@@ -252,13 +252,13 @@ namespace FloLink
 			{
 				previousIndex = 0;
 			}
-			else if (previousIndex + 1 > listDrives.Items.Count)
+			else if (previousIndex + 1 > listMeters.Items.Count)
 			{
-				previousIndex = listDrives.Items.Count - 1;
+				previousIndex = listMeters.Items.Count - 1;
 			}
 			try
 			{
-				listDrives.SelectedIndex = previousIndex;
+				listMeters.SelectedIndex = previousIndex;
 			}
 			catch
 			{
@@ -269,7 +269,7 @@ namespace FloLink
 			timerPoll.Start();
 		}
 
-		private void listDrives_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void listMeters_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			connect_Click();
 		}
@@ -285,10 +285,10 @@ namespace FloLink
 			connect_Click();
 		}
 
-		private int openCOMPort()
+		private int openSelectedMeter()
 		{
 			string thisCOMPort;
-			int setIndex = listDrives.SelectedIndex;
+			int setIndex = listMeters.SelectedIndex;
 			if ((setIndex < 0) || (setIndex > this.userDeviceList.Length))
 			{
 				return -1;
@@ -330,8 +330,8 @@ namespace FloLink
 			timerPoll.Stop();
 			timerPoll.Enabled = false;
 
-			// try to open the COM port
-			if (openCOMPort() != 0)
+			// try to open the selected meter
+			if (openSelectedMeter() != 0)
 			{
 				MessageBox.Show("Could not communicate with the flow meter.\nTry disconnecting then reconnecting the USB cable.",
 								"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -395,7 +395,7 @@ namespace FloLink
 			btnConnect.Text = "&Connect";
 			this.Refresh();
 
-			listDrives.Enabled = true;
+			listMeters.Enabled = true;
 			refreshUSBDeviceList();
 		}
 
@@ -409,8 +409,8 @@ namespace FloLink
 			timerPoll.Stop();
 			timerPoll.Enabled = false;
 
-			// try to open the COM port
-			if (openCOMPort() != 0)
+			// try to open the selected meter
+			if (openSelectedMeter() != 0)
 			{
 				MessageBox.Show("Could not connect to the flow meter.\r\nPlease check the settings and try again.",
 								"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -446,7 +446,7 @@ namespace FloLink
 			System.Diagnostics.Process.Start(Properties.Resources.ApplicationDemoVideosURL);		
 		}
 
-		private void btnCheckForUpdates(object sender, System.EventArgs e)
+		private void helpUpdateMenuItem_Click(object sender, System.EventArgs e)
 		{
 			if (fenrinixGlobals.checkForProductUpdates(this) == 1)
 			{

@@ -24,7 +24,7 @@ namespace FloLink.Tests
                     using (Form1 form = new Form1())
                     {
                         Ui.Call(form, "timerPoll_Tick", null, EventArgs.Empty);
-                        ListBox list = Ui.Field<ListBox>(form, "listDrives");
+                        ListBox list = Ui.Field<ListBox>(form, "listMeters");
                         Assert.Equal(new object[] { "RT40 (RT40-0001)", "4-20mA Transmitter (TX-0002)" }, list.Items.Cast<object>());
                         Assert.True(Ui.Field<Button>(form, "btnConnect").Enabled);
 

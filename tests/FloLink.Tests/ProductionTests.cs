@@ -44,7 +44,7 @@ namespace FloLink.Tests
                             window.Close();
                         });
                         Assert.True(form.Visible);
-                        Assert.Equal(new object[] { "RT10 (RT10-2)" }, Ui.Field<ListBox>(form, "listDrives").Items.Cast<object>());
+                        Assert.Equal(new object[] { "RT10 (RT10-2)" }, Ui.Field<ListBox>(form, "listMeters").Items.Cast<object>());
                     }
                 });
         }

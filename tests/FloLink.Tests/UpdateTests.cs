@@ -41,7 +41,7 @@ namespace FloLink.Tests
             Ui.Run(() =>
             {
                 using (Form1 form = new Form1())
-                    shown = string.Join("|", Ui.Answering(() => Ui.Call(form, "btnCheckForUpdates", null, EventArgs.Empty), answers));
+                    shown = string.Join("|", Ui.Answering(() => Ui.Call(form, "helpUpdateMenuItem_Click", null, EventArgs.Empty), answers));
             });
             return shown;
         }
