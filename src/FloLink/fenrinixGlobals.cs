@@ -105,8 +105,7 @@ namespace FloLink
 			// if any updates were found
 			if (foundUpdates == true)
 			{
-				DialogResult userResponse;
-				userResponse = MessageBox.Show(
+				DialogResult userResponse = MessageBox.Show(
 					   "A new version of " + FloLink.Properties.Resources.ApplicationName + " (" + releaseVersion +
 					   ") is available.\nDo you want to download and install it?" +
 					   "\n\nAny Uncommitted Changes will be discarded.",
